@@ -66,6 +66,7 @@ public class SkiManager : MonoBehaviour {
         // Speed is measured from positions, so it also counts while the penguin is kinematic on
         // the rocket.
         speed = (transform.position.x - prevFramePosX) / Time.fixedDeltaTime;
+        prevFramePosX = transform.position.x;
 
         if (isAirborne || penguinDead) {
             emission.enabled = false;
@@ -153,8 +154,6 @@ public class SkiManager : MonoBehaviour {
                 }
             }
         }
-
-        prevFramePosX = transform.position.x;
     }
 
     IEnumerator StopPerformingRun (float delay) {
@@ -348,8 +347,8 @@ public class SkiManager : MonoBehaviour {
         int slicePointer = snowTerrain.terrainCake.WorldXToTerrainX(gameObject.transform.position.x);
         float terrainHeight = gameObject.transform.position.y - snowTerrain.terrainCake.terrainSlices[slicePointer].GetHeight();
         float minTerrainHeightToJump = powerupState == PowerupState.Sleigh ? 3 : 2;
-        // Jumps only when within 2 units of the snow, or 3 on the sleigh, so a jump in the air is
-        // ignored.
+        // Jumps only when within 2 units of the snow, or 3 on the sleigh; a press higher up is
+        // tried once more 0.1 s later.
         if (terrainHeight < minTerrainHeightToJump) {
 
             if (powerupState == PowerupState.None) {
@@ -362,6 +361,9 @@ public class SkiManager : MonoBehaviour {
             Vector2 vel = new Vector2 (rigidBody.velocity.x * 1.1f, 0);
             rigidBody.velocity = vel;
             rigidBody.AddForce(new Vector3(0, 2200, 0));
+        }
+        else if (allowDelayedJump) {
+            StartCoroutine(DelayedJump());
         }
     }
 

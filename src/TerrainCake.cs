@@ -265,6 +265,7 @@ public class TerrainCake
                     else if (randomCompare >= (0.991f) && i > 180)
                     {
                         // Obstacles
+                        wheelOfFortune.Clear();
                         for (int j = 0; j < objectPools.Count; j++)
                         {
                             ObjectPool op = objectPools[j];
@@ -274,8 +275,8 @@ public class TerrainCake
                             float totalSpawnCount = weight * objectPoolsTypeProb[j];
                             for (int k = 0; k < totalSpawnCount; k++)
                             {
-                                // The wheel is never cleared, so entries from earlier spins keep
-                                // adding weight.
+                                // The wheel is cleared before each spin, so only the current
+                                // weights count.
                                 wheelOfFortune.Add(op);
                             }
                         }

@@ -1,0 +1,12 @@
+/// <summary>
+/// The penguin's powerup; None when he has none.
+/// </summary>
+public enum PowerupState
+{
+    None,
+    Active,
+    Rocket,
+    Belly,
+    Board,
+    Sleigh
+}

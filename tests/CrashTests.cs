@@ -1,0 +1,54 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CrashTests
+{
+    [Fact]
+    public void CrashWithoutPowerupCostsRollsSlowsAndShowersCoins()
+    {
+        Session session = Play.Level();
+        session.Wait(2);
+        GameObject rock = Play.Place(ObjectType.Obstacle, Play.Penguin.position.x + 0.5f);
+        float speed = 0;
+        for (int i = 0; i < 5 && rock.activeSelf; i++)
+        {
+            speed = Play.Body.velocity.x;
+            Engine.Frame(Session.FrameSeconds);
+        }
+        Assert.False(rock.activeSelf);
+        Assert.Equal(300, Play.Score);
+        Assert.InRange(Play.Body.velocity.x / speed, 0.75f, 0.85f);
+        session.Wait(0.7f);
+        Assert.Equal("Penguin_Roll", Play.Playing);
+        Assert.Equal(20, Engine.Objects.Count(o => o.name.StartsWith("Coin_") && o.activeSelf && !o.GetComponent<Collider2D>().enabled));
+    }
+
+    [Fact]
+    public void ExplosionDentsTheSnowShakesAndPushes()
+    {
+        Session session = Play.Level();
+        session.Wait(2);
+        GameObject barrel = Play.Place(ObjectType.Explosive, Play.Penguin.position.x + 2);
+        TerrainSlice slice = Play.Cake.terrainSlices[Play.Cake.WorldXToTerrainX(barrel.transform.position.x)];
+        float height = slice.GetHeight(), speed = Play.Body.velocity.x;
+        barrel.transform.GetChild(0).GetComponent<FractureObject>().SpawnPieces();
+        Assert.True(Play.Body.velocity.x > speed + 1);
+        Assert.Equal(300, Play.Score);
+        Assert.Equal(height, slice.GetHeight());
+        Assert.Equal(height - 0.7f, slice.vertexB.y, 3);
+        session.Wait(0.1f);
+        Assert.NotEqual(8f, Camera.main.transform.position.x - Play.Penguin.position.x, 1);
+    }
+
+    [Fact]
+    public void CoinTouchedByThePenguinGivesTenAndGoesBackToItsPool()
+    {
+        Session session = Play.Level();
+        GameObject coin = Play.Touch(session, ObjectType.Coin);
+        Assert.Equal(510, Play.Score);
+        Assert.Equal(1, Play.Get<UpdateScore>("ScoreText").collectedWithPenguin);
+        session.Wait(0.6f);
+        Assert.False(coin.activeSelf || coin.GetComponent<PoolItem>().deployed);
+    }
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StrokeTests
+{
+    static float Fill { get { return Play.Get<Image>("PowerupFill").fillAmount; } }
+
+    [Fact]
+    public void StrokeThroughACoinGivesFive()
+    {
+        Session session = Play.Level();
+        session.Wait(1);
+        GameObject coin = Play.Place(ObjectType.Coin, Play.Penguin.position.x + 15);
+        Play.Stroke(session, coin.transform.position);
+        Assert.Equal(505, Play.Score);
+        Assert.Equal(1, Play.Get<UpdateScore>("ScoreText").collectedWithFinger);
+        session.Wait(0.6f);
+        Assert.False(coin.activeSelf);
+    }
+
+    [Fact]
+    public void StrokeSmashesAnObstacleForAFifthOfTheMeterAndAnExplosiveEmptiesIt()
+    {
+        Session session = Play.Level();
+        session.Wait(1);
+        GameObject rock = Play.Place(ObjectType.Obstacle, Play.Penguin.position.x + 15);
+        Play.Stroke(session, rock.transform.GetChild(0).position);
+        Assert.False(rock.activeSelf);
+        Assert.Equal(0.2f, Fill, 3);
+        Assert.Equal(500, Play.Score);
+        GameObject barrel = Play.Place(ObjectType.Explosive, Play.Penguin.position.x + 18);
+        Play.Stroke(session, barrel.transform.GetChild(0).position);
+        Assert.False(barrel.activeSelf);
+        Assert.Equal(0f, Fill);
+    }
+
+    [Fact]
+    public void ALateFarSampleIsRefused()
+    {
+        Session session = Play.Level();
+        DrawStroke stroke = new DrawStroke(1f, 0.2f);
+        Assert.True(stroke.AddPosition(Vector2.zero));
+        session.Wait(0.1f);
+        Assert.True(stroke.AddPosition(new Vector2(3, 0)));
+        session.Wait(0.3f);
+        Assert.True(stroke.AddPosition(new Vector2(3.5f, 0)));
+        session.Wait(0.3f);
+        Assert.False(stroke.AddPosition(new Vector2(10, 0)));
+        Assert.Equal(3f, stroke.GetMaximumGap());
+    }
+}
