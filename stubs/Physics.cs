@@ -18,7 +18,7 @@ namespace UnityEngine
         public float mass = 1f;
         public Vector2 centerOfMass;
         public float rotation;
-        [NonSerialized] internal readonly HashSet<EdgeCollider2D> touching = new HashSet<EdgeCollider2D>();
+        internal readonly HashSet<EdgeCollider2D> touching = new HashSet<EdgeCollider2D>();
 
         public void MoveRotation(float angle) { rotation = angle; }
 
