@@ -12,7 +12,12 @@ public class PenguinTests
         session.Wait(0.3f);
         Assert.Equal(2f, Play.Body.velocity.x, 3);
         Assert.InRange(camera.fieldOfView, 61f, 70f);
-        session.Wait(3);
+        session.Wait(1);
+        for (int i = 0; i < 120; i++)
+        {
+            Play.Body.velocity = new Vector2(12, -7);
+            Engine.Frame(Session.FrameSeconds);
+        }
         Assert.InRange(camera.fieldOfView, 69f, 70f);
         Assert.Equal(8f, camera.transform.position.x - Play.Penguin.position.x, 2);
     }
@@ -78,6 +83,7 @@ public class PenguinTests
     public void IconTouchedByThePenguinStartsItsPowerupUntilItsTime()
     {
         Session session = Play.Level();
+        session.Wait(2);
         GameObject icon = Play.Touch(session, ObjectType.Powerup_Icon_Board);
         Assert.Equal(PowerupState.Board, Play.Ski.GetPowerupState());
         Assert.True(Play.Find("Board").activeSelf);

@@ -58,23 +58,36 @@ static class Play
         return Cake.terrainSlices[Cake.WorldXToTerrainX(x)].GetHeight();
     }
 
-    /// <summary>Takes an item from the level's pool of that type and sets it on the snow at x.</summary>
-    public static GameObject Place(ObjectType type, float x)
+    /// <summary>Takes an item from the level's pool of that type and sets it at x, lift above the snow.</summary>
+    public static GameObject Place(ObjectType type, float x, float lift = 0)
     {
         ObjectPool pool = Engine.Objects.SelectMany(o => o.GetComponents<ObjectPool>()).First(p => p.poolType == type);
         GameObject item = pool.Deploy();
-        item.transform.position = new Vector3(x, SnowAt(x) - 0.1f, 0);
+        item.transform.position = new Vector3(x, SnowAt(x) - 0.1f + lift, 0);
         return item;
     }
 
     /// <summary>Sets an item of that type on the running penguin, for one step.</summary>
     public static GameObject Touch(Session session, ObjectType type)
     {
-        session.Wait(2);
         GameObject item = Place(type, Penguin.position.x);
         item.transform.position = Penguin.position;
         session.Wait(0.05f);
         return item;
+    }
+
+    /// <summary>Whether the item goes back to its pool within the time; the pool may hand it out again.</summary>
+    public static bool ReturnsToPool(GameObject item, float seconds)
+    {
+        for (float t = 0; t < seconds; t += Session.FrameSeconds)
+        {
+            Engine.Frame(Session.FrameSeconds);
+            if (!item.activeSelf && !item.GetComponent<PoolItem>().deployed)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     /// <summary>A short vertical stroke through the point, as a player draws it.</summary>

@@ -6,17 +6,18 @@ public class StrokeTests
 {
     static float Fill { get { return Play.Get<Image>("PowerupFill").fillAmount; } }
 
+    // Strokes go through items set above the snow, clear of what the terrain placed.
+
     [Fact]
     public void StrokeThroughACoinGivesFive()
     {
         Session session = Play.Level();
         session.Wait(1);
-        GameObject coin = Play.Place(ObjectType.Coin, Play.Penguin.position.x + 15);
+        GameObject coin = Play.Place(ObjectType.Coin, Play.Penguin.position.x + 15, 4);
         Play.Stroke(session, coin.transform.position);
         Assert.Equal(505, Play.Score);
         Assert.Equal(1, Play.Get<UpdateScore>("ScoreText").collectedWithFinger);
-        session.Wait(0.6f);
-        Assert.False(coin.activeSelf);
+        Assert.True(Play.ReturnsToPool(coin, 0.6f));
     }
 
     [Fact]
@@ -24,12 +25,12 @@ public class StrokeTests
     {
         Session session = Play.Level();
         session.Wait(1);
-        GameObject rock = Play.Place(ObjectType.Obstacle, Play.Penguin.position.x + 15);
+        GameObject rock = Play.Place(ObjectType.Obstacle, Play.Penguin.position.x + 15, 4);
         Play.Stroke(session, rock.transform.GetChild(0).position);
         Assert.False(rock.activeSelf);
         Assert.Equal(0.2f, Fill, 3);
         Assert.Equal(500, Play.Score);
-        GameObject barrel = Play.Place(ObjectType.Explosive, Play.Penguin.position.x + 18);
+        GameObject barrel = Play.Place(ObjectType.Explosive, Play.Penguin.position.x + 18, 4);
         Play.Stroke(session, barrel.transform.GetChild(0).position);
         Assert.False(barrel.activeSelf);
         Assert.Equal(0f, Fill);
