@@ -134,11 +134,11 @@ namespace UnityEngine
             List<EdgeCollider2D> edges = new List<EdgeCollider2D>();
             List<BoxCollider2D> boxes = new List<BoxCollider2D>();
             List<Rigidbody2D> bodies = new List<Rigidbody2D>();
-            foreach (Component c in Engine.components.ToArray())
+            foreach (Component c in Engine.components)
             {
                 if (c.destroyed || !c.gameObject.activeInHierarchy) continue;
-                if (c is EdgeCollider2D edge && edge.isEnabled) edges.Add(edge);
-                else if (c is BoxCollider2D box && box.isEnabled) boxes.Add(box);
+                if (c is EdgeCollider2D edge && edge.Live) edges.Add(edge);
+                else if (c is BoxCollider2D box && box.Live) boxes.Add(box);
                 else if (c is Rigidbody2D body) bodies.Add(body);
                 else if (c is Rigidbody body3D) body3D.Step(dt);
             }
