@@ -42,18 +42,18 @@ public class DrawStroke {
 		for (int iteration = 0; iteration < iterations; iteration++) {
 
 			if (iteration == 0) {
-				smoothingSource = positions;
+				smoothingSource = new List<Vector2>(positions);
 			}
 			
-			smoothedPositions.Add(positions[0]);
-			// Smoothing reads positions rather than smoothingSource, so extra iterations repeat
-			// the same pass; fewer than 3 points add only the end points.
-			for (int i = 0; i < positions.Count - 2; i++) {
+			smoothedPositions.Add(smoothingSource[0]);
+			// Each pass smooths a copy, so the recorded positions stay as they are; fewer than 3
+			// points add only the end points.
+			for (int i = 0; i < smoothingSource.Count - 2; i++) {
 				
 				// Calculate control points
-				Vector2 p0 = ((positions[i + 1] - positions[i]) * .5f) + positions[i];
-				Vector2 p1 = ((positions[i + 2] - positions[i + 1]) * .5f) + positions[i + 1];
-				Vector2 p2 = (((p1 - p0) * .5f) + p0 + positions[i + 1]) * .5f;
+				Vector2 p0 = ((smoothingSource[i + 1] - smoothingSource[i]) * .5f) + smoothingSource[i];
+				Vector2 p1 = ((smoothingSource[i + 2] - smoothingSource[i + 1]) * .5f) + smoothingSource[i + 1];
+				Vector2 p2 = (((p1 - p0) * .5f) + p0 + smoothingSource[i + 1]) * .5f;
 				
 				// first first control point
 				// so nodes can move alongside control points to make corners fluid
@@ -64,11 +64,11 @@ public class DrawStroke {
 				smoothedPositions.Add(p2);
 				
 				// The last triple also adds its second midpoint before the final point.
-				if (i == positions.Count - 3) {
+				if (i == smoothingSource.Count - 3) {
 					smoothedPositions.Add(p1);
 				}
 			}
-			smoothedPositions.Add(positions[positions.Count - 1]);
+			smoothedPositions.Add(smoothingSource[smoothingSource.Count - 1]);
 
 			if (iteration != iterations - 1) {
 				smoothingSource.Clear();

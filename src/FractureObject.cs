@@ -44,7 +44,9 @@ public class FractureObject : MonoBehaviour {
                 SpawnPieces(penguinCollision: true);
             }
             else {
-                SpawnPieces();
+                // Only the sleigh gets here with an explosive; it still counts as the penguin's own
+                // hit, so SpawnPieces charges nothing.
+                SpawnPieces(penguinCollision: transform.parent.GetComponent<PoolItem>().memberOfPool.poolType == ObjectType.Explosive);
             }
         } else if (parentTransform != null) {
             // Non-penguin hitters are recognized by a Rocket or Yeti component on the collider's

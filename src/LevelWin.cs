@@ -207,8 +207,10 @@ public class LevelWin : MonoBehaviour {
 		
 		StartCoroutine(TimeUtil.ChangeFloatOverTime(0f, 1f, 0.4f, ((float x) => starChilds[3].localScale = new Vector3(x, x, x)), 1));
 		
-		TimeUtil.CheckTimer(0.25f, true);
-		while (TimeUtil.CheckTimer(0.25f, false) == false) yield return 0;
+		// The rows keep their own start, so the shared timer that SequenceTrophy waits on is left
+		// alone.
+		float rowStart = Time.realtimeSinceStartup;
+		while (Time.realtimeSinceStartup <= rowStart + 0.25f) yield return 0;
 		
 		
 		
@@ -224,8 +226,8 @@ public class LevelWin : MonoBehaviour {
 
 		StartCoroutine(TimeUtil.ChangeFloatOverTime(0f, 1f, 0.3f, ((float x) => starChilds[4].localScale = new Vector3(x, x, x)), 1));
 		
-		TimeUtil.CheckTimer(0.25f, true);
-		while (TimeUtil.CheckTimer(0.25f, false) == false) yield return 0;
+		rowStart = Time.realtimeSinceStartup;
+		while (Time.realtimeSinceStartup <= rowStart + 0.25f) yield return 0;
 
 
 

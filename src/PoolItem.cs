@@ -34,7 +34,9 @@ public class PoolItem : MonoBehaviour
 
     public void Reset()
     {
-        // Returns this item to its pool by slot, without a search.
-        memberOfPool.Reset(poolIndex);
+        // Returns this item to its pool by slot, without a search; the editor's own Reset call
+        // comes before any pool owns the item.
+        if (memberOfPool != null)
+            memberOfPool.Reset(poolIndex);
     }
 }

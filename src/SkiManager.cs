@@ -263,7 +263,8 @@ public class SkiManager : MonoBehaviour {
     }
 
     public void CoinShower (int amount = 20, float duration = .5f) {
-        StartCoroutine (RainCoins (amount, duration));
+        // Runs on the coin pool, so that StopAllCoroutines here can't strand the coins.
+        coinPool.StartCoroutine (RainCoins (amount, duration));
     }
 
     IEnumerator RainCoins (int amount, float duration) {
@@ -278,7 +279,9 @@ public class SkiManager : MonoBehaviour {
         for (int i = 0; i < amount; ++i) {
             GameObject coin = coinPool.Deploy();
             // All coins are taken from the pool at the start but stay in place until each is
-            // released below.
+            // released below; an empty pool ends the shower with the coins it gave.
+            if (coin == null)
+                break;
             Random.seed = i * 100 + (int)Time.realtimeSinceStartup;
             float randRot = Mathf.Lerp (0, 360, Mathf.InverseLerp (0, 1, Random.value));
             coin.transform.rotation = Quaternion.Euler (0, randRot, 0);
@@ -289,7 +292,7 @@ public class SkiManager : MonoBehaviour {
             float currentTimer = Time.time - startTime;
             // Coins are released evenly across the duration, e.g. 20 coins over 0.5s means 4 per
             // 0.1s, with several per frame if needed.
-            float releaseIndex = Mathf.Lerp (0, amount, Mathf.InverseLerp (0, duration / 1, currentTimer));
+            float releaseIndex = Mathf.Lerp (0, coinList.Count, Mathf.InverseLerp (0, duration / 1, currentTimer));
 
             while (previousReleaseIndex < releaseIndex) {
                 GameObject currentCoin = coinList [previousReleaseIndex];
@@ -299,10 +302,10 @@ public class SkiManager : MonoBehaviour {
                 currentCoin.transform.position = transform.position + new Vector3 (0, 0.5f, 0);
                 rigidB.isKinematic = false;
                 rigidB.gravityScale = 1;
-                Random.seed = (int)Time.timeSinceLevelLoad + previousReleaseIndex * (int)Input.mousePosition.y;
+                Random.seed = (int)Time.timeSinceLevelLoad + previousReleaseIndex * Mathf.Max(1, (int)Input.mousePosition.y);
                 // Sideways impulse from -1.8 to 6, biased forward; upward impulse from 3 to 6.
                 float randA = Mathf.Lerp (-.3f, 1, Mathf.InverseLerp (0, 1, Random.value)) * 6;
-                Random.seed = (int)Time.timeSinceLevelLoad + 1000 + previousReleaseIndex * (int)Input.mousePosition.y;
+                Random.seed = (int)Time.timeSinceLevelLoad + 1000 + previousReleaseIndex * Mathf.Max(1, (int)Input.mousePosition.y);
                 float randB = Mathf.Lerp (.5f, 1, Mathf.InverseLerp (0, 1, Random.value)) * 6;
                 rigidB.AddForce (new Vector2 (randA,randB), ForceMode2D.Impulse);
                 previousReleaseIndex++;
@@ -395,7 +398,8 @@ public class SkiManager : MonoBehaviour {
     }
 
     void OnCollisionExit2D(Collision2D collision) {
-        // Leaving any collider, even a non-terrain one, marks the penguin as airborne.
-        isAirborne = true;
+        // Only leaving the terrain marks the penguin as airborne.
+        if (collision.gameObject == terrainWithCollider)
+            isAirborne = true;
     }
 }

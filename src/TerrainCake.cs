@@ -100,6 +100,7 @@ public class TerrainCake
         this.terrainSlices = terrainSlices;
         this.resolutionToUnits = resolutionToUnits;
         this.terrainDepth = terrainDepth;
+        colliderPoints = new Vector2[terrainSlices.Count];
     }
 
     public int WorldXToTerrainX(float worldX)

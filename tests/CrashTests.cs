@@ -23,6 +23,15 @@ public class CrashTests
         session.Wait(0.7f);
         Assert.Equal("Penguin_Roll", Play.Playing);
         Assert.True(Engine.Objects.Count(o => o.name.StartsWith("Coin_") && o.activeSelf && !o.GetComponent<Collider2D>().enabled) >= 20);
+        // A powerup taken during the shower still lets its coins go back to the pool.
+        Play.Ski.EnterPowerupState(PowerupState.Belly);
+        session.Wait(3.1f);
+        Assert.Equal(0, Engine.Objects.Count(o => o.name.StartsWith("Coin_") && o.activeSelf && !o.GetComponent<Collider2D>().enabled));
+        // With every coin out on the slope, a shower has none to throw.
+        while (Play.Ski.coinPool.Deploy() != null) { }
+        Play.Ski.CoinShower();
+        session.Wait(0.7f);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -40,6 +49,14 @@ public class CrashTests
         Assert.Equal(height - 0.7f, slice.vertexB.y, 3);
         session.Wait(0.1f);
         Assert.NotEqual(8f, Camera.main.transform.position.x - Play.Penguin.position.x, 1);
+        // The sleigh rides into an explosive at no cost.
+        session.Wait(0.5f);
+        Play.Ski.EnterPowerupState(PowerupState.Sleigh);
+        int score = Play.Score;
+        GameObject second = Play.Touch(session, ObjectType.Explosive);
+        Assert.False(second.activeSelf);
+        Assert.Equal(score, Play.Score);
+        Assert.Equal(PowerupState.Sleigh, Play.Ski.GetPowerupState());
     }
 
     [Fact]

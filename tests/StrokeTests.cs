@@ -49,5 +49,8 @@ public class StrokeTests
         session.Wait(0.3f);
         Assert.False(stroke.AddPosition(new Vector2(10, 0)));
         Assert.Equal(3f, stroke.GetMaximumGap());
+        // Two smoothing passes give 9 points from the recorded 3 and leave those 3 as they were.
+        Assert.Equal(9, stroke.GetSmoothedPositions(2).Count);
+        Assert.Equal(new[] { Vector2.zero, new Vector2(3, 0), new Vector2(3.5f, 0) }, stroke.GetPositions());
     }
 }

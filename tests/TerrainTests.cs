@@ -22,6 +22,10 @@ public class TerrainTests
             Assert.Equal(slice.GetX(), points[i].x, 3);
             Assert.Equal(slice.GetHeight(), points[i].y, 3);
         }
+        // A cake made from a list of slices can be edited too.
+        TerrainCake made = new TerrainCake(new List<TerrainSlice> { new TerrainSlice(0, -10, 1, 1, null), new TerrainSlice(0.1f, -10, 1, 1, null) }, 0.1f, 1f);
+        made.EditSliceHeight(1, 2);
+        Assert.Equal(2f, made.GetColliderPoints()[1].y);
     }
 
     [Fact]
