@@ -137,8 +137,8 @@ namespace UnityEngine
             foreach (Component c in Engine.components)
             {
                 if (c.destroyed || !c.gameObject.activeInHierarchy) continue;
-                if (c is EdgeCollider2D edge && edge.Live) edges.Add(edge);
-                else if (c is BoxCollider2D box && box.Live) boxes.Add(box);
+                if (c is EdgeCollider2D edge && edge.enabled) edges.Add(edge);
+                else if (c is BoxCollider2D box && box.enabled) boxes.Add(box);
                 else if (c is Rigidbody2D body) bodies.Add(body);
                 else if (c is Rigidbody body3D) body3D.Step(dt);
             }
