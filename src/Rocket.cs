@@ -21,24 +21,17 @@ public class Rocket : MonoBehaviour {
         // second.
         position.x += 15 * Time.deltaTime;
 
-        float difference = 1;
-        float smoothTime = Time.unscaledTime;
-        float denominator = difference;
         // unscaledTime makes the bob go on even when the game is paused or slowed; progress rises
         // 0 to 1 over a second and back down.
-        float progress = Mathf.PingPong (smoothTime, denominator) / denominator;
-        float minValue = 0;
-        float maxValue = 1.5f;
+        float progress = Mathf.PingPong (Time.unscaledTime, 1);
         // The eased bob runs from 0 to 1.5 above the one-unit clearance over the snow.
-        progress = Mathf.SmoothStep (minValue, maxValue, Mathf.InverseLerp(0, 1, progress));
+        progress = Mathf.SmoothStep (0, 1.5f, Mathf.InverseLerp(0, 1, progress));
 
         position.y += progress;
         transform.position = position;
 
-        Transform trans = transform;
         transform.rotation = Quaternion.Euler (0, -90, 0);
         // A slope y of -1..1 maps to a pitch of -40..40 degrees about the yaw of -90.
         transform.Rotate (new Vector3 (Mathf.Lerp (-40, 40, Mathf.InverseLerp (-1, 1, snowTerrain.terrainCake.GetSlope (slicePointer).y)),0,0));
-        transform.rotation = trans.rotation;
     }
 }
