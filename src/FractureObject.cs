@@ -126,7 +126,7 @@ public class FractureObject : MonoBehaviour {
         
         // The pieces are cleaned up after 2.5 seconds on their own, separate from the pooled
         // obstacle.
-        fracturedVersion = (GameObject)Instantiate(fracturedPrefab, gameObject.transform.position, Quaternion.identity);
+        fracturedVersion = Instantiate(fracturedPrefab, gameObject.transform.position, Quaternion.identity);
         fracturedVersion.SetActive(true);
 
         snowTerrain.CallDestroyDelayed (fracturedVersion, 2.5f);
@@ -160,8 +160,7 @@ public class FractureObject : MonoBehaviour {
             // Upward force stays between 0.25 and 1.3, so pieces never fly downward.
             float remappedforceY = Mathf.Lerp (.25f, 1.3f, Mathf.InverseLerp (0, 1, randZ));
             Vector3 rot = new Vector3 (randY, randX, randZ) * 160;
-            Vector3 push;
-            push = new Vector3 (remappedforceX, remappedforceY, remappedforceZ) * 300;
+            Vector3 push = new Vector3 (remappedforceX, remappedforceY, remappedforceZ) * 300;
             vel = vel.normalized * push.magnitude;
             // Half the random push and half the shared direction at the same strength, then scaled
             // down to a small impulse.

@@ -48,7 +48,7 @@ public class ObjectPool : MonoBehaviour
 		for(int i = 0; i < poolSize; i++)
 		{
 			// Instantiate new enemy.
-			GameObject newItem = Instantiate(baseObject) as GameObject;
+			GameObject newItem = Instantiate(baseObject);
 
 			// Change new object name so they appear as separate children under PoolNull.
 			newItem.GetComponent<PoolItem>().memberOfPool = this;

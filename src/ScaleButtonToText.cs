@@ -26,7 +26,7 @@ public class ScaleButtonToText : MonoBehaviour {
 	private void Update () {
 		// Width follows text length: 3 letters or fewer give 80, 5 or more give 120, and 4 gives
 		// 100.
-		float nbLetters = text.text.Length * 1f;
+		float nbLetters = text.text.Length;
 
 		// The size is only recomputed when the length changes.
 		if (nbCurrentLetters != nbLetters) {

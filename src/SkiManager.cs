@@ -292,7 +292,7 @@ public class SkiManager : MonoBehaviour {
             float currentTimer = Time.time - startTime;
             // Coins are released evenly across the duration, e.g. 20 coins over 0.5s means 4 per
             // 0.1s, with several per frame if needed.
-            float releaseIndex = Mathf.Lerp (0, coinList.Count, Mathf.InverseLerp (0, duration / 1, currentTimer));
+            float releaseIndex = Mathf.Lerp (0, coinList.Count, Mathf.InverseLerp (0, duration, currentTimer));
 
             while (previousReleaseIndex < releaseIndex) {
                 GameObject currentCoin = coinList [previousReleaseIndex];

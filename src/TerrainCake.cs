@@ -116,7 +116,7 @@ public class TerrainCake
     {
         // Maps a list index onto the span between the first and last slice, so it assumes evenly
         // spaced slices.
-        return Mathf.Lerp(GetMinX(), GetMaxX(), Mathf.InverseLerp(0f, terrainSlices.Count - 1f, terrainX * 1f));
+        return Mathf.Lerp(GetMinX(), GetMaxX(), Mathf.InverseLerp(0f, terrainSlices.Count - 1f, terrainX));
     }
 
     public Vector2 GetSlope(int terrainX)
