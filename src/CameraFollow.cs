@@ -50,11 +50,11 @@ public class CameraFollow : MonoBehaviour
         float forwardValue = Mathf.Lerp(0f, 1f, Mathf.InverseLerp(3, 10f, forwardMovement));
         // The sum is clamped at 1, so either factor alone can reach minZoom. Example: height 5.5
         // and speed 6.5 give 0.5 each, sum 1, minZoom.
-        float highValue = Mathf.Lerp(maxZoom, minZoom, Mathf.InverseLerp(0, 1, forwardValue + heightValue));
+        float goalZoom = Mathf.Lerp(maxZoom, minZoom, Mathf.InverseLerp(0, 1, forwardValue + heightValue));
 
         // Frame-rate scaled easing: at 60 fps it moves 1/30 of the way to the target; frames of
         // 0.5 s or longer jump straight to it.
-        float newZoom = Mathf.Lerp(cameraComponent.fieldOfView, highValue, Mathf.InverseLerp(0f, 0.5f, Time.deltaTime));
+        float newZoom = Mathf.Lerp(cameraComponent.fieldOfView, goalZoom, Mathf.InverseLerp(0f, 0.5f, Time.deltaTime));
         cameraComponent.fieldOfView = newZoom;
     }
 

@@ -69,12 +69,12 @@ public class LevelWin : MonoBehaviour {
 
 		// log highscores
 		string eventName = "Highscores";
-		var Highscores = new Dictionary<string,object>(){
+		var highscores = new Dictionary<string,object>(){
 				{"ScoreDistance", scoreTime},
 				{"ScoreCoins", scoreTopple},
 				{"ScoreTotal", scoreTotal}
 		};
-		Analytics.CustomEvent(eventName, Highscores);
+		Analytics.CustomEvent(eventName, highscores);
 		
 		
 		

@@ -13,7 +13,7 @@ public class UpdateDistance : MonoBehaviour {
 	private float distanceMultiplier = 0.5f;
 	
 	private Text text;
-	private int currentHeight;
+	private int currentDistance;
 
 
 	private void Awake () {
@@ -30,15 +30,15 @@ public class UpdateDistance : MonoBehaviour {
 		// Half a world unit counts as one meter, rounded to the nearest whole meter.
 		int meters = Mathf.RoundToInt((skiManager.gameObject.transform.position.x - distanceOffset) * distanceMultiplier);
 
-		if (meters != currentHeight) {
+		if (meters != currentDistance) {
 			text.text = meters + " m";
-			currentHeight = meters;
+			currentDistance = meters;
 		}
 	}
 
 	public int GetDistance () {
 
-		return currentHeight;
+		return currentDistance;
 
 	}
 }
