@@ -72,7 +72,7 @@ public class DeadDialog : MonoBehaviour
         eventDictionary.Add("killType", killType);
         Analytics.CustomEvent(eventString, eventDictionary);
 
-        // Check reteams.
+        // Check continues.
 
         if(nbContinuesUsed >= 1)
         {

@@ -22,7 +22,7 @@ public class SetResolution : MonoBehaviour {
 
 		int nextDivisibleWidth = 1280;
 		// Height keeps the screen aspect at a width of 1280; 1920x1080 gives 720.
-		int nextDivisibleHeight = (int)(1280f / ((float)nativeScreenWidth / nativeScreenHeight));
+		int nextDivisibleHeight = (int)(nextDivisibleWidth / ((float)nativeScreenWidth / nativeScreenHeight));
 
 		// Both values are rounded up to the next multiple of 4.
 		for (;nextDivisibleWidth%4!=0;nextDivisibleWidth++){}
