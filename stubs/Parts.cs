@@ -99,7 +99,7 @@ namespace UnityEngine
             get
             {
                 foreach (Component c in Engine.components)
-                    if (c is Camera camera && camera.isEnabled && !camera.destroyed && camera.gameObject.activeInHierarchy) return camera;
+                    if (c is Camera camera && camera.Live) return camera;
                 return null;
             }
         }

@@ -38,8 +38,6 @@ namespace UnityEngine
         public bool isTrigger;
         public Vector2 offset;
 
-        internal bool Live { get { return isEnabled && !destroyed && gameObject.activeInHierarchy; } }
-
         internal Rigidbody2D Body
         {
             get
